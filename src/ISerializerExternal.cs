@@ -1,0 +1,7 @@
+namespace CloudStorageService
+{
+    public interface ISerializerExternal
+    {
+        T DeserializeJSON<T>(string jsonString);
+    }
+}

@@ -1,0 +1,9 @@
+using System.Threading.Tasks;
+
+namespace CloudStorageService
+{
+    public interface IThreadExternal
+    {
+        TaskScheduler STATaskScheduler { get; }
+    }
+}
