@@ -10,8 +10,10 @@ namespace CloudStorageService.DesktopExtension
         /// </summary>
         public byte[] MD5(byte[] contentByte)
         {
-            var md5 = new MD5CryptoServiceProvider();
-            return md5.ComputeHash(contentByte);
+            using (var md5 = new MD5CryptoServiceProvider())
+            {
+                return md5.ComputeHash(contentByte);
+            }
         }
 
         /// <summary>
@@ -20,10 +22,12 @@ namespace CloudStorageService.DesktopExtension
         /// </summary>
         public byte[] HMAC_MD5(byte[] contentByte)
         {
-            var hmacmd5 = new HMACMD5();
-            hmacmd5.Key = contentByte;
-            byte[] emptyBuffer = new byte[0];
-            return hmacmd5.ComputeHash(emptyBuffer);
+            using (var hmacmd5 = new HMACMD5())
+            {
+                hmacmd5.Key = contentByte;
+                byte[] emptyBuffer = new byte[0];
+                return hmacmd5.ComputeHash(emptyBuffer);
+            }
         }
 
         /// <summary>
@@ -32,16 +36,20 @@ namespace CloudStorageService.DesktopExtension
         public byte[] HMAC_SHA1(string sign, string secretKey)
         {
             var encoding = Encoding.UTF8;
-            var hmac = new HMACSHA1(encoding.GetBytes(secretKey));
-            byte[] buffertoSign = encoding.GetBytes(sign);
-            byte[] hash = hmac.ComputeHash(buffertoSign);
-            return hash;
+            using (var hmac = new HMACSHA1(encoding.GetBytes(secretKey)))
+            {
+                byte[] buffertoSign = encoding.GetBytes(sign);
+                byte[] hash = hmac.ComputeHash(buffertoSign);
+                return hash;
+            }
         }
 
         public byte[] SHA1(byte[] contentByte)
         {
-            var sha1 = new SHA1CryptoServiceProvider();
-            return sha1.ComputeHash(contentByte);
+            using (var sha1 = new SHA1CryptoServiceProvider())
+            {
+                return sha1.ComputeHash(contentByte);
+            }
         }
 
         /// <summary>
@@ -49,20 +57,26 @@ namespace CloudStorageService.DesktopExtension
         /// </summary>
         public byte[] SHA256(System.IO.Stream fs)
         {
-            var sha256 = new SHA256Managed();
-            return sha256.ComputeHash(fs);
+            using (var sha256 = new SHA256Managed())
+            {
+                return sha256.ComputeHash(fs);
+            }
         }
 
         public byte[] SHA256(byte[] contentByte)
         {
-            var sha256 = new SHA256Managed();
-            return sha256.ComputeHash(contentByte);
+            using (var sha256 = new SHA256Managed())
+            {
+                return sha256.ComputeHash(contentByte);
+            }
         }
 
         public byte[] HMAC_SHA256(byte[] key, byte[] data)
         {
-            var sha256 = new HMACSHA256(key);
-            return sha256.ComputeHash(data);
+            using (var sha256 = new HMACSHA256(key))
+            {
+                return sha256.ComputeHash(data);
+            }
         }
     }
 }
