@@ -73,9 +73,9 @@ namespace CloudStorageService.DesktopExtension
 
         public byte[] HMAC_SHA256(byte[] key, byte[] data)
         {
-            using (var sha256 = new HMACSHA256(key))
+            using (var hmac = new HMACSHA256(key))
             {
-                return sha256.ComputeHash(data);
+                return hmac.ComputeHash(data);
             }
         }
     }
