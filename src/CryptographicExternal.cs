@@ -25,8 +25,7 @@ namespace CloudStorageService.DesktopExtension
             using (var hmacmd5 = new HMACMD5())
             {
                 hmacmd5.Key = contentByte;
-                byte[] emptyBuffer = new byte[0];
-                return hmacmd5.ComputeHash(emptyBuffer);
+                return hmacmd5.ComputeHash(new byte[0]);
             }
         }
 
@@ -39,8 +38,7 @@ namespace CloudStorageService.DesktopExtension
             using (var hmac = new HMACSHA1(encoding.GetBytes(secretKey)))
             {
                 byte[] buffertoSign = encoding.GetBytes(sign);
-                byte[] hash = hmac.ComputeHash(buffertoSign);
-                return hash;
+                return hmac.ComputeHash(buffertoSign);
             }
         }
 
